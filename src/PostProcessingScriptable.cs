@@ -17,9 +17,6 @@ public class PostProcessingScriptable : MonoBehaviour
 	const int m_iPass_Downsample = 1;
 	const int m_iPass_BrightPass = 2;
 	const int m_iPass_Blur = 3;
-	/// <summary>
-	/// The same index 5 is also used as a bare number for the depth of field pass in OnRenderImage.
-	/// </summary>
 	const int m_iPassBloomCombine = 5;
 	const int m_iPass_UpBlur = 6;
 	const int m_iPass_LeftDownBlur = 7;
@@ -295,9 +292,8 @@ public class PostProcessingScriptable : MonoBehaviour
 			}
 			else
 			{
-				// The grain texture is gated on the Simple_Mode noise amount, even when a vision
-				// mode uses its own noise value.
-				if(m_PPSettings.m_fNoiseAmt > 0)
+				// The grain texture is gated on the current vision mode's noise amount, picked above.
+				if(m_fNoiseAmt > 0)
 				{
 					//only if really needed for performance
 					if(m_GrainTex == null || m_PPSettings.m_sNoiseTexPath != m_sGrainTexPath)
@@ -413,10 +409,12 @@ public class PostProcessingScriptable : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Needs the material to exist; it writes straight to m_PPMat.
+	/// Needs the material to exist; it writes straight to m_PPMat. A value above 0 also turns on
+	/// the sniper blur.
 	/// </summary>
 	public void SetBarrelDistortMult(float a_fVal = 0f)
 	{
+		fBarrelDistortMult = a_fVal;
 		m_PPMat.SetFloat("_BarrelDistort", a_fVal);
 	}
 	
@@ -1099,11 +1097,10 @@ public class PostProcessingScriptable : MonoBehaviour
 			bloomTexDown = RenderTexture.GetTemporary(quarterWidth, quarterHeight, 0, rtFormat);
 			bloomTexDown.filterMode = fm;
 
-			// Eases the stored threshold toward the target at m_fExposureSpeed. The shader is
-			// still given the target threshold directly.
+			// Eases the stored threshold toward the target at m_fExposureSpeed.
 			m_fCurrentBloomThreshold = Mathf.Lerp(m_fCurrentBloomThreshold, m_PPSettings.m_fBloomThreshold, Time.deltaTime*m_fExposureSpeed);
 
-			m_PPMat.SetVector("_BloomParams", new Vector4(1.0f / resX, 1.0f / resY, m_PPSettings.m_fBloomIntensity, m_PPSettings.m_fBloomThreshold));
+			m_PPMat.SetVector("_BloomParams", new Vector4(1.0f / resX, 1.0f / resY, m_PPSettings.m_fBloomIntensity, m_fCurrentBloomThreshold));
 			Graphics.Blit(rtTempQuarter, bloomTexDown, m_PPMat, m_iPass_DownsampleBrightPass);
             
 			int dofWidth = quarterWidth;
@@ -1225,8 +1222,8 @@ public class PostProcessingScriptable : MonoBehaviour
                 
 				m_PPMat.SetVector("_DOFParameter", new Vector4(m_PPSettings.m_fFocusDistance, m_PPSettings.m_fApature, 0, 0));
 				destRT = RenderTexture.GetTemporary(dofWidth, dofHeight, 0, rtFormat);
-				// Pass 5 computes the DOF from the full-resolution source.
-				Graphics.Blit(a_Src, destRT, m_PPMat, 5); //actual DOF calculation
+				// Pass 4 computes the DOF from the full-resolution source.
+				Graphics.Blit(a_Src, destRT, m_PPMat, 4); //actual DOF calculation
                 
 				RenderTexture halfDofBlur = RenderTexture.GetTemporary(dofWidth, dofHeight, 0, rtFormat);
                 
@@ -1332,7 +1329,7 @@ public class PostProcessingScriptable : MonoBehaviour
 
 				Graphics.Blit (godRaysMask2, godRaysOutput, m_PPMat, 11);
 
-				m_PPMat.SetTexture ("_GodRaysOutput", godRaysMask2);
+				m_PPMat.SetTexture ("_GodRaysOutput", godRaysOutput);
 			}
 
 			//camera lut
