@@ -409,8 +409,7 @@ public class PostProcessingScriptable : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Needs the material to exist; it writes straight to m_PPMat. A value above 0 also turns on
-	/// the sniper blur.
+	/// Needs the material to exist; it writes straight to m_PPMat.
 	/// </summary>
 	public void SetBarrelDistortMult(float a_fVal = 0f)
 	{
