@@ -61,6 +61,7 @@ public class HUDHealth : MonoBehaviour
             }
 
 
+            int activeCracks = 0;
             for (int i = 0; i < crackObjects.Count; i++)
             {
 
@@ -69,16 +70,16 @@ public class HUDHealth : MonoBehaviour
                     crackObjects[i].SetActive(true);
                     if (crackSounds != null)
                     {
-                        if (i - 1 > numCracks && !crackSounds.GetComponent<AudioSource>().isPlaying)
+                        if (++activeCracks > numCracks && !crackSounds.GetComponent<AudioSource>().isPlaying)
                         {
                             crackSounds.PlaySound();
                         }
-                        numCracks = i + 1;
                     }
                 }
                 else
                     crackObjects[i].SetActive(false);
             }
+            numCracks = activeCracks;
 
             if (HealthPercentage <= 0)
             {

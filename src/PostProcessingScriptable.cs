@@ -646,11 +646,17 @@ public class PostProcessingScriptable : MonoBehaviour
 	}
     
 	/// <summary>
-	/// Releases the pooled textures this component keeps between frames. All per-frame temporaries
-	/// are released within the frame.
+	/// Releases the pooled textures this component keeps between frames, and destroys its material.
+	/// All per-frame temporaries are released within the frame.
 	/// </summary>
 	public void OnDestroy()
 	{
+		if (m_PPMat != null)
+		{
+			DestroyImmediate(m_PPMat);
+			m_PPMat = null;
+		}
+
 		if (rtTemp != null)
 		{
 			RenderTexture.ReleaseTemporary(rtTemp);
@@ -1286,12 +1292,12 @@ public class PostProcessingScriptable : MonoBehaviour
 				godRaysOutput = RenderTexture.GetTemporary(godRaysWidth, godRaysHeight, 0, rtFormat);
 				
 				Vector3 lightPos = -Camera.current.transform.forward;
-				// Projects a point 500 units along the direction toward the sun, which is taken as
-				// minus the sun's forward, to find the sun's screen position.
+				// Projects a point 500 units from the camera along the direction toward the sun,
+				// which is taken as minus the sun's forward, to find the sun's screen position.
 				lightPos = -m_tSun.transform.forward;
 				lightPos.Normalize();
 
-				Vector3 vScreenLightPosition = Camera.current.WorldToViewportPoint (lightPos * 500);
+				Vector3 vScreenLightPosition = Camera.current.WorldToViewportPoint (Camera.current.transform.position + lightPos * 500);
 
 				m_PPMat.SetVector ("_ScreenLightPos", vScreenLightPosition);
 

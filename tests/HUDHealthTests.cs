@@ -27,19 +27,20 @@ public class HUDHealthTests : SceneTest
 	}
 
 	[Fact]
-	public void TheAlertPlaysOnceUnderTheThresholdAndAgainOnlyAfterHealthCameBack()
+	public void TheAlertPlaysOnceUnderTheThresholdAndAgainOnlyAfterHealthCameBackAndTheCrackSoundWhenMoreCracksShow()
 	{
 		Example scene = Build();
 		AudioSource alert = scene.m_HUD.healthAlertSound.GetComponent<AudioSource>();
+		AudioSource crack = scene.m_HUD.crackSounds.GetComponent<AudioSource>();
 
 		scene.Frame(45f);
-		Assert.True(alert.isPlaying);
-		scene.Frame(40f);
-		Assert.False(alert.isPlaying);
+		Assert.True(alert.isPlaying && crack.isPlaying);
+		scene.Frame(25f);
+		Assert.True(!alert.isPlaying && crack.isPlaying);
 		scene.Frame(50f);
-		Assert.False(alert.isPlaying);
+		Assert.False(alert.isPlaying || crack.isPlaying);
 		scene.Frame(30f);
-		Assert.True(alert.isPlaying);
+		Assert.True(alert.isPlaying && crack.isPlaying);
 	}
 
 	[Fact]

@@ -32,6 +32,20 @@ public class PostProcessingFrameTests : SceneTest
 	}
 
 	[Fact]
+	public void GodRaysPlaceTheSunTheSameWhereverTheCameraStands()
+	{
+		Example scene = Build();
+		scene.Frame(100f);
+		Vector4 atOrigin = Composite.GetVector("_ScreenLightPos");
+
+		scene.m_Camera.transform.position = new Vector3(3000f, 200f, 5000f);
+		scene.Frame(100f);
+		Vector4 farAway = Composite.GetVector("_ScreenLightPos");
+		Assert.Equal(atOrigin.x, farAway.x, 3);
+		Assert.Equal(atOrigin.y, farAway.y, 3);
+	}
+
+	[Fact]
 	public void VisionModeFramesBloomAndCompositeThroughTheVisionPasses()
 	{
 		Example scene = Build(WriteSettings("NightVision", "m_PPvisionMode: 1"));

@@ -29,6 +29,9 @@ namespace UnityEngine
 			a_Obj.OnDestroyed();
 		}
 
+		// Nothing is deferred here, so both destroy at once.
+		public static void DestroyImmediate(Object a_Obj) { Destroy(a_Obj); }
+
 		internal virtual void OnDestroyed() {}
 	}
 
