@@ -419,7 +419,7 @@ public class PostProcessingScriptable : MonoBehaviour
 	
 	void Update()
 	{
-		float aspect = (float)Screen.width / (float)Screen.height;
+		float aspect = (float)Screen.width / Screen.height;
 	}
     
 	/// <summary>
@@ -610,7 +610,7 @@ public class PostProcessingScriptable : MonoBehaviour
 	{
 		int NumberOfSamples = m_iPass_PauseComposite; //must be an odd number
 		float resY = 512.0f;
-		float aspect = (float)Screen.width / (float)Screen.height;
+		float aspect = (float)Screen.width / Screen.height;
 		float resX = resY * aspect;
 		
 		// storage for weights and positions
@@ -682,7 +682,7 @@ public class PostProcessingScriptable : MonoBehaviour
 		// Blur offsets are scaled to a fixed 512-pixel height, so blur size does not depend on
 		// screen resolution.
 		float resY = 512.0f;
-		float aspect = (float)Screen.width / (float)Screen.height;
+		float aspect = (float)Screen.width / Screen.height;
 		float resX = resY * aspect;
         
 		bool bIsHDRCamera = camComponent.hdr && m_bIsHDRTexturesSupported;
@@ -723,7 +723,7 @@ public class PostProcessingScriptable : MonoBehaviour
 		if(bIsHotCamera)
 			bloomThresh = 0f;
         
-		m_PPMat.SetVector("_BloomParams", new Vector4(1.0f / (float)resX, 1.0f / (float)resY, 1.0f, bloomThresh));
+		m_PPMat.SetVector("_BloomParams", new Vector4(1.0f / resX, 1.0f / resY, 1.0f, bloomThresh));
 		Graphics.Blit(rtTempHalf, rtTempQuarter, m_PPMat, bIsHotCamera ? m_iPass_BrightPass : m_iPass_DownBrightPassVision);
         
 		bloomTexUp = RenderTexture.GetTemporary(godRaysWidth, godRaysHeight, 0, rtFormat);
@@ -807,7 +807,7 @@ public class PostProcessingScriptable : MonoBehaviour
 			rtTempQuarter2 = RenderTexture.GetTemporary(halfWidth, halfHeight, 0, rtFormat);
 			rtTempQuarter2.filterMode = fm;
             
-			m_PPMat.SetVector("_BloomParams", new Vector4(1.0f / (float)resX, 1.0f / (float)resY, m_PPSettings.m_fBloomIntensity, m_PPSettings.m_fBloomThreshold));
+			m_PPMat.SetVector("_BloomParams", new Vector4(1.0f / resX, 1.0f / resY, m_PPSettings.m_fBloomIntensity, m_PPSettings.m_fBloomThreshold));
             
 			for (int j = 0; j < 2; ++j)
 			{
@@ -843,7 +843,7 @@ public class PostProcessingScriptable : MonoBehaviour
 			RenderTexture rtBlurred = RenderTexture.GetTemporary(halfWidth, halfHeight, 0, rtFormat);
 			rtBlurred.filterMode = fm;
             
-			m_PPMat.SetVector("_BloomParams", new Vector4(1.0f / (float)resX, 1.0f / (float)resY, m_PPSettings.m_fBloomIntensity, m_PPSettings.m_fBloomThreshold));
+			m_PPMat.SetVector("_BloomParams", new Vector4(1.0f / resX, 1.0f / resY, m_PPSettings.m_fBloomIntensity, m_PPSettings.m_fBloomThreshold));
             
 			for (int j = 0; j < 2; ++j)
 			{
@@ -1058,7 +1058,7 @@ public class PostProcessingScriptable : MonoBehaviour
 
 			//resolution
 			float resY = 512.0f;
-			float aspect = (float)Screen.width / (float)Screen.height;
+			float aspect = (float)Screen.width / Screen.height;
 			float resX = resY * aspect;
             
 			bool bIsHDRCamera = camComponent.hdr && m_bIsHDRTexturesSupported;
@@ -1181,10 +1181,7 @@ public class PostProcessingScriptable : MonoBehaviour
             
 			if (m_PPSettings.m_bLensFlares && m_PPSettings.m_iLensFlareInterations > 0)
 			{
-				int rtW = quarterWidth;
-				int rtH = quarterHeight;
-                
-				extraBlurTex = RenderTexture.GetTemporary(rtW, rtH, 0, rtFormat);
+				extraBlurTex = RenderTexture.GetTemporary(quarterWidth, quarterHeight, 0, rtFormat);
 				extraBlurTex.filterMode = fm;
                 
 				// The flare spread grows by half of the base each iteration. With size 1 the
@@ -1235,12 +1232,10 @@ public class PostProcessingScriptable : MonoBehaviour
 				//Only 1 set of blurring needed, the second set is just for fake bokeh
 				if (m_PPSettings.m_bBokeh)
 				{
-					float num3 = ((float)Screen.width)/(float)Screen.height;
-                    
 					// The bokeh size is scaled to the 512 reference height. The y term divides by
 					// 512/aspect to correct for aspect.
 					tempVector.x = m_PPSettings.m_fBokehSize / resY;                        //Whatever contains the 512
-					tempVector.y = m_PPSettings.m_fBokehSize / (resY / num3);
+					tempVector.y = m_PPSettings.m_fBokehSize / (resY / aspect);
 					tempVector.z = 0;
 					tempVector.w = 1;
                     
@@ -1291,10 +1286,9 @@ public class PostProcessingScriptable : MonoBehaviour
 				godRaysMask2 = RenderTexture.GetTemporary(godRaysWidth, godRaysHeight, 0, rtFormat);
 				godRaysOutput = RenderTexture.GetTemporary(godRaysWidth, godRaysHeight, 0, rtFormat);
 				
-				Vector3 lightPos = -Camera.current.transform.forward;
 				// Projects a point 500 units from the camera along the direction toward the sun,
 				// which is taken as minus the sun's forward, to find the sun's screen position.
-				lightPos = -m_tSun.transform.forward;
+				Vector3 lightPos = -m_tSun.transform.forward;
 				lightPos.Normalize();
 
 				Vector3 vScreenLightPosition = Camera.current.WorldToViewportPoint (Camera.current.transform.position + lightPos * 500);
@@ -1414,7 +1408,7 @@ public class PostProcessingScriptable : MonoBehaviour
 				rtTempQuarter2 = RenderTexture.GetTemporary(halfWidth, halfHeight, 0, rtFormat);
 				rtTempQuarter2.filterMode = fm;
 				
-				m_PPMat.SetVector("_BloomParams", new Vector4(1.0f / (float)resX, 1.0f / (float)resY, m_PPSettings.m_fBloomIntensity, m_PPSettings.m_fBloomThreshold));
+				m_PPMat.SetVector("_BloomParams", new Vector4(1.0f / resX, 1.0f / resY, m_PPSettings.m_fBloomIntensity, m_PPSettings.m_fBloomThreshold));
 				
 				for (int j = 0; j < 2; ++j)
 				{
@@ -1450,7 +1444,7 @@ public class PostProcessingScriptable : MonoBehaviour
 				RenderTexture rtBlurred = RenderTexture.GetTemporary(halfWidth, halfHeight, 0, rtFormat);
 				rtBlurred.filterMode = fm;
 				
-				m_PPMat.SetVector("_BloomParams", new Vector4(1.0f / (float)resX, 1.0f / (float)resY, m_PPSettings.m_fBloomIntensity, m_PPSettings.m_fBloomThreshold));
+				m_PPMat.SetVector("_BloomParams", new Vector4(1.0f / resX, 1.0f / resY, m_PPSettings.m_fBloomIntensity, m_PPSettings.m_fBloomThreshold));
 				
 				for (int j = 0; j < 2; ++j)
 				{
