@@ -112,8 +112,8 @@ public class PostProcessingScriptable : MonoBehaviour
 	Texture2D m_BarrelDistort = null;
 	Texture2D m_SniperScopeNormalMap = null;
 
-	private float m_iCurrentRow = 0f;
-	private float m_iCurrentCol = 0f;
+	private float m_fCurrentRow = 0f;
+	private float m_fCurrentCol = 0f;
 
 	private Matrix4x4 m_matView;
 	private Matrix4x4 m_matProj;
@@ -361,23 +361,23 @@ public class PostProcessingScriptable : MonoBehaviour
 
 		Vector2 vTexOffset = Vector2.zero;
 
-		m_iCurrentRow += 1;
-		if(m_iCurrentRow >= 4f)
+		m_fCurrentRow += 1;
+		if(m_fCurrentRow >= 4f)
 		{
-			m_iCurrentRow = 0f;
-			m_iCurrentCol += 1;
-			if(m_iCurrentCol >= 4)
+			m_fCurrentRow = 0f;
+			m_fCurrentCol += 1;
+			if(m_fCurrentCol >= 4)
 			{
-				m_iCurrentCol = 0;
+				m_fCurrentCol = 0;
 			}
 		}
 		// Adding the camera's distance from the origin shifts the caustics as the camera moves.
 		float mag = Vector3.Magnitude(Camera.current.transform.position);
 		// Maps the angle from world forward (0..180°) to -1..1. For example, 90° gives 90/180*2-1
 		// = 0.
-		float c = Vector3.Angle(Vector3.forward, Camera.current.transform.forward) / 180f * 2 - 1;
+		float fAngle = Vector3.Angle(Vector3.forward, Camera.current.transform.forward) / 180f * 2 - 1;
 
-		m_PPMat.SetVector("_CausticsOffset", new Vector3(m_iCurrentRow + mag, m_iCurrentCol + mag, c));
+		m_PPMat.SetVector("_CausticsOffset", new Vector3(m_fCurrentRow + mag, m_fCurrentCol + mag, fAngle));
 
 		// Projects caustics from the sun's viewpoint: a fixed 60° square frustum (near 1, far
 		// 1000) times the sun's world-to-local matrix.
@@ -390,13 +390,13 @@ public class PostProcessingScriptable : MonoBehaviour
 	/// Builds the material only when none exists or the shader changed, then applies the keywords
 	/// at once so the first frame uses the right variants.
 	/// </summary>
-	void CheckShaderAndCreateMaterial(ref Shader a_iPPShader)
+	void CheckShaderAndCreateMaterial(ref Shader a_PPShader)
 	{
-		if (a_iPPShader != null)
+		if (a_PPShader != null)
 		{
-			if (m_PPMat == null || m_PPMat.shader != a_iPPShader)
+			if (m_PPMat == null || m_PPMat.shader != a_PPShader)
 			{
-				m_PPMat = new Material(a_iPPShader);
+				m_PPMat = new Material(a_PPShader);
 				if (m_PPMat != null)
 				{
 					// DontSave keeps this runtime material out of scenes and assets.
@@ -1028,7 +1028,7 @@ public class PostProcessingScriptable : MonoBehaviour
 	[ImageEffectTransformsToLDR]
 	void OnRenderImage(RenderTexture a_Src, RenderTexture a_Dest)
 	{
-		float f1 = Time.realtimeSinceStartup;
+		float fStartTime = Time.realtimeSinceStartup;
 
 		// Shares the raw frame with other shaders before any processing.
 		Shader.SetGlobalTexture("_FinalRenderTexture", a_Src);
@@ -1242,19 +1242,19 @@ public class PostProcessingScriptable : MonoBehaviour
 					m_PPMat.SetVector("_DOFParameter", tempVector);
 					Graphics.Blit(destRT, halfDofBlur, m_PPMat, m_iPass_UpBlur); // up
                     
-					RenderTexture rt3 = RenderTexture.GetTemporary(dofWidth, dofHeight, 0, rtFormat);
+					RenderTexture leftDofBlur = RenderTexture.GetTemporary(dofWidth, dofHeight, 0, rtFormat);
                     
 					m_PPMat.SetTexture("_VertBlurRT", halfDofBlur);
 					m_PPMat.SetVector("_DOFParameter", tempVector);
-					Graphics.Blit(destRT, rt3, m_PPMat, m_iPass_LeftDownBlur); // left
+					Graphics.Blit(destRT, leftDofBlur, m_PPMat, m_iPass_LeftDownBlur); // left
                     
 					m_PPMat.SetTexture("_VertBlurRT", halfDofBlur);
 					m_PPMat.SetVector("_DOFParameter", tempVector);
 					destRT.DiscardContents();
-					Graphics.Blit(rt3, destRT, m_PPMat, m_iPass_FinalBokeh); // combine
+					Graphics.Blit(leftDofBlur, destRT, m_PPMat, m_iPass_FinalBokeh); // combine
                     
 					RenderTexture.ReleaseTemporary(halfDofBlur);
-					RenderTexture.ReleaseTemporary(rt3);
+					RenderTexture.ReleaseTemporary(leftDofBlur);
                     
 					m_PPMat.SetTexture("_DOFTexture", destRT);
 					m_PPMat.SetVector("_DOFParameter", new Vector4(m_PPSettings.m_fFocusDistance, m_PPSettings.m_fApature, 0, 0));
@@ -1512,7 +1512,7 @@ public class PostProcessingScriptable : MonoBehaviour
 				RenderTexture.ReleaseTemporary(bloomTexLargeUp);
 			
 			// Measures the CPU time spent in this frame's Simple_Mode path.
-			m_fTimeSpent = Time.realtimeSinceStartup - f1;
+			m_fTimeSpent = Time.realtimeSinceStartup - fStartTime;
 		}
 		else
 		{
